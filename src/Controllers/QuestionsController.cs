@@ -71,18 +71,18 @@ namespace Zendador.FlashCards.Website.Controllers
             };
 
             // Populate the Question from our form data.
-            UpdateModel(question);
+            TryUpdateModel(question);
 
             // Get the file (if there is one) as a byte array.
-            if (questionImage != null && questionImage.Count() == 1)
+            if (questionImage != null && questionImage.Count(f => f != null) == 1)
             {
                 // Only exactly one uploaded file is taken; none or several leave Image unset.
-                HttpPostedFileBase file = questionImage.First();
+                HttpPostedFileBase file = questionImage.First(f => f != null);
                 question.Image = file.GetFileBytes();
             }
 
             // Revalidate the Question.
-            ValidateModel(question);
+            TryValidateModel(question);
 
             // On success the user is sent back to Index, which redirects to Edit again.
             if (ModelState.IsValid)

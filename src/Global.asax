@@ -1,0 +1,1 @@
+<%@ Application Inherits="Zendador.FlashCards.Website.Application" Language="C#" %>
