@@ -60,7 +60,7 @@ namespace Zendador.FlashCards.Website.Controllers
         public ActionResult EditPost(int id, IEnumerable<HttpPostedFileBase> questionImage)
         {
             // Starts from the same sample values, so any field missing from the form keeps its
-            // sample value after UpdateModel.
+            // sample value after TryUpdateModel.
             var question = new QuestionViewModel
             {
                 ID = 1,
